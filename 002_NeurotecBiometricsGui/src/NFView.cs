@@ -15,7 +15,7 @@ namespace Neurotec.Biometrics.Gui
 		// Original image is shown
 		Original,
 		// Result image is shown.
-		Result
+		ResultImage
 	}
 
 	// Control for displaying NFRecord, image and result image
@@ -459,7 +459,7 @@ namespace Neurotec.Biometrics.Gui
 				case ShownImage.Original:
 					shown = this.image;
 					break;
-				case ShownImage.Result:
+				case ShownImage.ResultImage:
 					shown = this.resultImage;
 					break;
 				default:

@@ -4,60 +4,6 @@ using System.Text;
 
 namespace Neurotec.Biometrics.VeriFingerDemo
 {
-	#region Used exception types
-
-	#region public class MacroException
-
-	/// <summary>
-	/// Exception for reporting errors during macro parsing and execution.
-	/// </summary>
-	public class MacroException : Exception
-	{
-		private int index;
-
-		/// <summary>
-		/// Initializes a new instance of the <c cref="MacroException">MacroException</c> class with a specified error message and index
-		/// that points to offset where error has occurred.
-		/// </summary>
-		/// <param name="message">The error message that explains the reason for the exception.</param>
-		/// <param name="index">The index that points to position where exception occurred in code.</param>
-		public MacroException(string message, int index)
-			: base(message)
-		{
-			// Index is an offset into the macro code and must not be negative.
-			if (index < 0) throw new ArgumentOutOfRangeException("index", index, "Index is less than zero");
-			this.index = index;
-		}
-
-		/// <summary>
-		/// Initializes a new instance of the <c cref="MacroException">MacroException</c> class with a specified error message, index
-		/// that points to offset where error has occurred, and a reference to the inner exception that is the cause of this exception.
-		/// </summary>
-		/// <param name="message">The error message that explains the reason for the exception.</param>
-		/// <param name="index">The index that points to position where exception occurred in code.</param>
-		/// <param name="innerException">The exception that is the cause of the exception.</param>
-		public MacroException(string message, int index, Exception innerException)
-			: base(message, innerException)
-		{
-			if (index < 0) throw new ArgumentOutOfRangeException("index", index, "Index is less than zero");
-			this.index = index;
-		}
-
-		/// <summary>
-		/// Gets index that points to position where exception occurred in code.
-		/// </summary>
-		public int Index
-		{
-			get
-			{
-				return index;
-			}
-		}
-	}
-	#endregion
-
-	#endregion
-
 	/// <summary>
 	/// Represents object that executes macros.
 	/// </summary>

@@ -1,9 +1,5 @@
 using System.Windows.Forms;
 using Neurotec.Biometrics;
-using Neurotec.Biometrics.FPScannerMan;
-using Neurotec.Biometrics.Gui.NFView;
-using Neurotec.Biometrics.VFExtractor;
-using Neurotec.Biometrics.VFMatcher;
 using Neurotec.Images;
 
 namespace Neurotec.Biometrics.VeriFingerDemo {
