@@ -53,6 +53,25 @@ typedef struct
 	int paletteHasAlpha;
 } NImage;
 
+/* Image helpers shared by the image and format entry points (nimages.c). A zero stride means
+ * rows packed without padding; indexed images get a zeroed palette of at least 2^bits entries. */
+int nimage_new(uint32_t pixelFormat, uint32_t width, uint32_t height, size_t stride, float horzResolution,
+	float vertResolution, uint32_t paletteLength, int paletteHasAlpha, NImage **image);
+void nimage_free(NImage *image);
+
+/* Bitmap data entry points (nimages.c), also used for BMP files. Recording 1 is bottom-up: the
+ * buffer starts with the bottom row. The save modes (BmpSaveMode) used here: */
+#define BMP_MODE_INDEXED8 3
+#define BMP_MODE_RGB24 11
+#define BMP_MODE_ARGB32 14
+NAPI int BmpLoadImageFromData(int bitsPerPixel, int paletteHasAlpha, uint32_t paletteLength, uint32_t alphaMask,
+	uint32_t redMask, uint32_t greenMask, uint32_t blueMask, int alphaIsPremultiplied, int recording,
+	uint32_t width, uint32_t height, size_t stride, const uint8_t *pixels, float horzResolution,
+	float vertResolution, NImage **image);
+NAPI int BmpGetDefaultDataSaveMode(const NImage *image, int *mode);
+NAPI int BmpSaveImageToData(const NImage *image, int mode, uint8_t *pixels, size_t stride, int recording,
+	void **palette, uint32_t *paletteLength, int *paletteHasAlpha);
+
 /* Record parts; each matches the sequential layout of its C# struct (NFRecordTypes.cs). */
 typedef struct
 {
