@@ -208,10 +208,12 @@ NAPI int BmpGetDefaultDataSaveMode(const NImage *im, int *mode)
 	if (!im || !mode) return N_E_ARGUMENT_NULL;
 	switch (im->pixelFormat)
 	{
+	/* Grayscale is drawn as 24-bit: libgdiplus saves no 8-bit indexed bitmap as TIFF. */
+	case NPF_GRAYSCALE:
 	case NPF_RGB: *mode = BMP_MODE_RGB24; break;
 	case NPF_RGB_A: *mode = BMP_MODE_ARGB32; break;
 	default:
-		if (im->pixelFormat != NPF_GRAYSCALE && !is_indexed(im->pixelFormat)) return N_E_NOT_SUPPORTED;
+		if (!is_indexed(im->pixelFormat)) return N_E_NOT_SUPPORTED;
 		*mode = BMP_MODE_INDEXED8;
 	}
 	return N_OK;
@@ -230,19 +232,11 @@ NAPI int BmpSaveImageToData(const NImage *im, int mode, uint8_t *pixels, size_t 
 	if (stride < (size_t)bytes * im->width) return N_E_ARGUMENT;
 	if (bytes == 1)
 	{
-		if (im->pixelFormat == NPF_GRAYSCALE)
-		{
-			if (!(p = malloc(256 * sizeof(NRgb)))) return N_E_MEMORY;
-			for (length = 0; length < 256; length++) memset(p + length * sizeof(NRgb), length, sizeof(NRgb));
-		}
-		else
-		{
-			if (!is_indexed(im->pixelFormat)) return N_E_NOT_SUPPORTED;
-			length = im->paletteLength < 256 ? im->paletteLength : 256;
-			hasAlpha = im->paletteHasAlpha;
-			if (!(p = malloc(length * entry_size(hasAlpha)))) return N_E_MEMORY;
-			memcpy(p, im->palette, length * entry_size(hasAlpha));
-		}
+		if (!is_indexed(im->pixelFormat)) return N_E_NOT_SUPPORTED;
+		length = im->paletteLength < 256 ? im->paletteLength : 256;
+		hasAlpha = im->paletteHasAlpha;
+		if (!(p = malloc(length * entry_size(hasAlpha)))) return N_E_MEMORY;
+		memcpy(p, im->palette, length * entry_size(hasAlpha));
 	}
 	for (uint32_t y = 0; y < im->height; y++)
 	{

@@ -9,7 +9,7 @@ namespace Neurotec.Tests
 {
 	public class NImageTests
 	{
-		// From /work/shared/synth.py: 320x320, 8-bit gray, 500 dpi.
+		// From ../shared/synth.py: 320x320, 8-bit gray, 500 dpi.
 		private static readonly string Finger = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "finger.bmp");
 
 		private static string TempFile(string extension)
@@ -66,26 +66,30 @@ namespace Neurotec.Tests
 			}
 		}
 
-		[Fact]
-		public void SavedBmpReopensWithSamePixels()
+		// BMP is written natively, TIFF through System.Drawing (libgdiplus writes no resolution
+		// into TIFF files); both are read natively.
+		[Theory]
+		[InlineData(".bmp")]
+		[InlineData(".tif")]
+		public void SavedImageReopensWithSamePixels(string extension)
 		{
-			string bmp = TempFile(".bmp");
+			string file = TempFile(extension);
 			try
 			{
 				using (NGrayscaleImage image = Open(Finger))
 				using (Bitmap expected = image.ToBitmap())
 				{
-					NImageFormat.Bmp.SaveImage(image, bmp);
-					using (NGrayscaleImage reopened = Open(bmp))
+					(extension == ".bmp" ? NImageFormat.Bmp : NImageFormat.Tiff).SaveImage(image, file);
+					using (NGrayscaleImage reopened = Open(file))
 					{
-						Assert.Equal(500f, reopened.HorzResolution);
+						if (extension == ".bmp") Assert.Equal(500f, reopened.HorzResolution);
 						AssertSamePixels(expected, reopened);
 					}
 				}
 			}
 			finally
 			{
-				File.Delete(bmp);
+				File.Delete(file);
 			}
 		}
 
