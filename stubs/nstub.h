@@ -92,4 +92,32 @@ void nfrec_pack(const NFRec *record, uint8_t *buffer);
 /* Reads a packed record; a negative code when the buffer is not one. */
 int nfrec_unpack(const uint8_t *buffer, size_t size, NFRec **record);
 
+/* Shared by the extractor and the matcher (vfmatch.c). */
+
+/* A parameter of NParameters's protocol: its id, type id, the offset of its value in a settings
+ * structure, and the values it takes (the list when there is one, else min to max). */
+#define NPT_BYTE 1
+#define NPT_UINT 5
+#define NPT_INT 6
+#define NPT_BOOL 10
+typedef struct
+{
+	uint16_t id, type, offset, valueCount;
+	int64_t min, max;
+	const uint32_t *values;
+} VfParam;
+
+#define VF_MODE_COUNT 26
+extern const uint32_t vf_modes[VF_MODE_COUNT];
+/* Get or set (set nonzero) the parameter that parameterId names; settings is the handle. */
+int vf_parameter(const VfParam *table, int count, void *settings, uint32_t parameterId, void *value, int set);
+
+/* Minutiae prepared for matching. */
+typedef struct VfSet VfSet;
+VfSet *vf_set_new(const NFRec *record);
+void vf_set_free(VfSet *set);
+/* Score of b against a with a rotation of at most maxRotation (pi/128 units); when mates is not
+ * NULL, mates[i] is the minutia of b that a's minutia i was paired with, or -1. */
+int vf_match(const VfSet *a, const VfSet *b, int maxRotation, int *mates);
+
 #endif
