@@ -17,7 +17,7 @@ typedef struct
 	uint8_t generalizationMaximalRotation;
 } Extractor;
 
-static const Extractor defaults = { 256, 1, 0, 1, 64, 48, 32 };
+static const Extractor defaults = { 256, 1, 0, 1, 80, 48, 32 };
 static const uint32_t templateSizes[] = { 0, 256 };
 static const VfParam params[] = {
 	{ 100, NPT_INT, offsetof(Extractor, templateSize), 2, 0, 0, templateSizes },
