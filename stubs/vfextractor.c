@@ -17,14 +17,14 @@ typedef struct
 	uint8_t generalizationMaximalRotation;
 } Extractor;
 
-static const Extractor defaults = { 256, 1, 0, 1, 80, 48, 32 };
+static const Extractor defaults = { 256, 1, 0, 1, 40, 48, 32 };
 static const uint32_t templateSizes[] = { 0, 256 };
 static const VfParam params[] = {
 	{ 100, NPT_INT, offsetof(Extractor, templateSize), 2, 0, 0, templateSizes },
 	{ 190, NPT_INT, offsetof(Extractor, returnedImage), 0, 0, 2, NULL },
 	{ 1000, NPT_UINT, offsetof(Extractor, mode), VF_MODE_COUNT, 0, 0, vf_modes },
 	{ 900, NPT_BOOL, offsetof(Extractor, useQuality), 0, 0, 1, NULL },
-	{ 910, NPT_BYTE, offsetof(Extractor, qualityThreshold), 0, 0, 255, NULL },
+	{ 910, NPT_BYTE, offsetof(Extractor, qualityThreshold), 0, 0, 100, NULL },
 	{ 300, NPT_INT, offsetof(Extractor, generalizationThreshold), 0, 0, INT32_MAX, NULL },
 	{ 301, NPT_BYTE, offsetof(Extractor, generalizationMaximalRotation), 0, 0, 255, NULL },
 };
@@ -466,7 +466,7 @@ NAPI int VfeExtractUnpackedFromImage(Extractor *e, NImage *image, int32_t positi
 	if (e->returnedImage)
 		for (int y = 0; y < h; y++)
 			for (int x = 0; x < w; x++) image->pixels[y * image->stride + x] = (e->returnedImage == 1 ? k.ridge : k.skel)[y * w + x] ? 0 : 255;
-	if (count < MIN_MINUTIAE || (e->useQuality && quality < e->qualityThreshold)) goto done;
+	if (count < MIN_MINUTIAE || (e->useQuality && quality * 100 < e->qualityThreshold * 255)) goto done;
 	if (!(r = nfrec_new(w, h, (uint16_t)lrintf(res[0]), (uint16_t)lrintf(res[1]))))
 	{
 		result = N_E_MEMORY;

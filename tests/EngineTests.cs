@@ -111,6 +111,22 @@ namespace Neurotec.Tests
 		}
 
 		[Fact]
+		public void QualityUnderTheThresholdGivesNoTemplateUnlessQualityIsOff()
+		{
+			try
+			{
+				f.Extractor.QualityThreshold = 100;
+				Assert.Null(f.Extract("finger.bmp"));
+				f.Extractor.UseQuality = false;
+				Assert.NotNull(f.Extract("finger.bmp"));
+			}
+			finally
+			{
+				f.Extractor.Reset();
+			}
+		}
+
+		[Fact]
 		public void BinarizedResultReplacesTheImage()
 		{
 			Assert.NotEqual(f.GrayPixels, f.ResultPixels);

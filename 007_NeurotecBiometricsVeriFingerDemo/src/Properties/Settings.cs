@@ -181,7 +181,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo.Properties
 		}
 
 		[global::System.Configuration.UserScopedSetting]
-		[global::System.Configuration.DefaultSettingValue("80")]
+		[global::System.Configuration.DefaultSettingValue("40")]
 		public byte VfeQualityThreshold
 		{
 			get { return (byte)this["VfeQualityThreshold"]; }
@@ -213,7 +213,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo.Properties
 		}
 
 		[global::System.Configuration.UserScopedSetting]
-		[global::System.Configuration.DefaultSettingValue("128")]
+		[global::System.Configuration.DefaultSettingValue("32")]
 		public byte VfmMaximalRotation
 		{
 			get { return (byte)this["VfmMaximalRotation"]; }
