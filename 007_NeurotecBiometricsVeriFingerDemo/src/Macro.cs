@@ -907,7 +907,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 					}
 					// Type checking runs only when a comma or ')' closed an argument, never while
 					// skipping whitespace.
-					if (status != MacroStatus.WaitingSeparator)
+					if (status != MacroStatus.WaitingSeparator && resultIndex >= 0)
 					{
 						Type currentParamType = paramTypes[resultIndex];
 						// The literal's exact type is tried first. If that fails, only the listed

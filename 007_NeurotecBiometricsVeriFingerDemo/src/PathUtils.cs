@@ -16,16 +16,16 @@ namespace Neurotec.Biometrics.VeriFingerDemo
         }
 
         /// <summary>
-        /// Tokens split on both separators; a leading token ending in the volume separator (a drive
-        /// such as "C:") is skipped. The last token is treated as the file name and is never
-        /// counted. For "C:\a\b\f.txt", count is 2: index 1 gives "a", -1 gives "b", 0 gives "a\b",
+        /// Tokens split on both separators; a leading token that is empty (a rooted path) or ends in
+        /// the volume separator (a drive such as "C:") is skipped. The last token is treated as the
+        /// file name and is never counted. For "C:\a\b\f.txt", count is 2: index 1 gives "a", -1 gives "b", 0 gives "a\b",
         /// and 3 or -3 gives an empty string.
         /// </summary>
         public static string GetSubdirectoryName(string path, int index)
         {
             var directories = path.Split(directorySeparatorChars);
             int start = 0;
-            if (directories[0].Length > 0 && directories[0][directories[0].Length - 1] == Path.VolumeSeparatorChar)
+            if (directories[0].Length == 0 || directories[0][directories[0].Length - 1] == Path.VolumeSeparatorChar)
             {
                 start = 1;
             }
@@ -125,7 +125,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 
             for (int i = diffPosition; i < pathTokens.Length; ++i)
             {
-                if (i != diffPosition) builder.Append(Path.DirectorySeparatorChar);
+                if (builder.Length > 0) builder.Append(Path.DirectorySeparatorChar);
                 builder.Append(pathTokens[i]);
             }
             if (!isDirectory)
@@ -190,7 +190,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
             // trailing separator.
             if (pathTokens[pathTokens.Length - 1].Trim() != String.Empty)
             {
-                if (builder.Length > 0) builder.Append(Path.DirectorySeparatorChar);
+                builder.Append(Path.DirectorySeparatorChar);
                 builder.Append(pathTokens[pathTokens.Length - 1]);
             }
             return builder.ToString();
