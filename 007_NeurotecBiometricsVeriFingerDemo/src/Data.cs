@@ -113,7 +113,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 		/// </summary>
 		public static string MatchingThresholdToString(int threshold)
 		{
-			return Math.Pow(10, -threshold / 12.0).ToString("P" + Math.Max(0, (int)Math.Ceiling(threshold / 12.0) - 2));
+			return Math.Pow(10, -threshold / 12.0).ToString("P" + Math.Max(0, threshold / 12 - (threshold % 12 == 0 ? 2 : 0)));
 		}
 
 		/// <summary>

@@ -189,10 +189,10 @@ namespace Neurotec.Biometrics.VeriFingerDemo
                 end = min - 1;
                 step = -1;
             }
-            double previousDiff = frr - GetFrr(start);
+            // Measured one step outside the range, where FRR is 1, as GetValueAtFar starts where
+            // FAR is 1.
+            double previousDiff = frr - GetFrr(start - step);
             int value = start;
-            // As in GetValueAtFar, this adds +1 regardless of the step direction.
-            value++;
             while (value != end)
             {
                 double diff = frr - GetFrr(value);
