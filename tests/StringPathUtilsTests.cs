@@ -54,7 +54,6 @@ namespace Neurotec.Tests
 		[InlineData("a/b/c", 0, "b/c")]
 		[InlineData("a/b/c", -1, "a/b/c")]
 		[InlineData("a/b/c", 5, "c")]
-		[InlineData("//srv/share/a", 0, "share/a", Skip = "The comment's example; its rule of three extra separators, as coded, gives \"a\"")]
 		public void RemoveRoot(string path, int index, string expected)
 		{
 			Assert.Equal(expected, PathUtils.RemoveRoot(path, index));
