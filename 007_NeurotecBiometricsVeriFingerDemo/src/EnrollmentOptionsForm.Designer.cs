@@ -162,13 +162,13 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			this.vfeUseQualityCheckBox.Location = new System.Drawing.Point(12, 186);
 			this.vfeUseQualityCheckBox.Name = "vfeUseQualityCheckBox";
 			this.vfeUseQualityCheckBox.TabIndex = 11;
-			this.vfeUseQualityCheckBox.Text = "Use &quality, threshold:";
+			this.vfeUseQualityCheckBox.Text = "Use &quality, threshold (%):";
 			this.vfeUseQualityCheckBox.UseVisualStyleBackColor = true;
 			// 
 			// vfeQualityThresholdNumericUpDown
 			// 
 			this.vfeQualityThresholdNumericUpDown.Location = new System.Drawing.Point(190, 185);
-			this.vfeQualityThresholdNumericUpDown.Maximum = new decimal(new int[] { 255, 0, 0, 0 });
+			this.vfeQualityThresholdNumericUpDown.Maximum = new decimal(new int[] { 100, 0, 0, 0 });
 			this.vfeQualityThresholdNumericUpDown.Name = "vfeQualityThresholdNumericUpDown";
 			this.vfeQualityThresholdNumericUpDown.Size = new System.Drawing.Size(58, 20);
 			this.vfeQualityThresholdNumericUpDown.TabIndex = 12;
