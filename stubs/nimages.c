@@ -41,7 +41,6 @@ int nimage_new(uint32_t pixelFormat, uint32_t width, uint32_t height, size_t str
 	im->horzResolution = horzResolution;
 	im->vertResolution = vertResolution;
 	im->pixels = calloc(height, im->stride);
-	im->ownsPixels = 1;
 	if (is_indexed(pixelFormat))
 	{
 		im->paletteLength = paletteLength > 1u << bits ? paletteLength : 1u << bits;
@@ -60,7 +59,7 @@ int nimage_new(uint32_t pixelFormat, uint32_t width, uint32_t height, size_t str
 void nimage_free(NImage *im)
 {
 	if (!im) return;
-	if (im->ownsPixels) free(im->pixels);
+	free(im->pixels);
 	free(im->palette);
 	free(im);
 }

@@ -47,7 +47,6 @@ typedef struct
 	size_t stride;
 	float horzResolution, vertResolution;
 	uint8_t *pixels;
-	int ownsPixels;
 	void *palette; /* NRgbA entries when paletteHasAlpha, else NRgb; 2^bits entries */
 	uint32_t paletteLength;
 	int paletteHasAlpha;

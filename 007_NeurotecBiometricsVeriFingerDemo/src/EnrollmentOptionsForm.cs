@@ -7,58 +7,6 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 {
 	public partial class EnrollmentOptionsForm : Form
 	{
-		#region Private fields
-
-		private static readonly KeyValuePair<uint, string>[] vfeModes =
-			new KeyValuePair<uint, string>[]
-			{
-				new KeyValuePair<uint, string>(VFExtractor.ModeGeneral, "General"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeDigitalPersonaUareU, "DigitalPersona U.are.U"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeBiometrikaFX2000, "BiometriKa FX2000"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeBiometrikaFX3000, "BiometriKa FX3000"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeKeytronicSecureDesktop, "Keytronic SecureDesktop"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeIdentixTouchView, "Identix TouchView"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeIdentixDfr2090, "Identix DFR2090"),
-				new KeyValuePair<uint, string>(VFExtractor.ModePreciseBiometrics100CS, "PreciseBiometrics 100CS"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeUpekTouchChip, "Upek TouchChip"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeIdenticatorTechnologyDF90, "IdenticatorTechnology DF90"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeAuthentecAFS2, "Authentec AF-S2"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeAuthentecAes4000, "Authentec AES4000"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeAuthentecAes2501B, "Authentec AES2501B"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeAtmelFingerchip, "Atmel FingerChip"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeBmfBlp100, "BMF BLP100"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeSecugenHamster, "Secugen Hamster"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeEthentica, "Ethentica"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeCrossmatchVerifier300, "CrossMatch Verifier 300"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeNitgenFingkeyHamster, "Nitgen Fingkey Hamster"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeTestechBioI, "Testech Bio-i"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeDigentIzzix, "Digent Izzix"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeStartekFM200, "Startek FM200"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeFujitsuMBF200, "Fujitsu MBF200"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeFutronicFS80, "Futronic FS80"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeLighTuningLttC500, "LighTuning LTT-C500"),
-				new KeyValuePair<uint, string>(VFExtractor.ModeTacomaCmos, "Tacoma CMOS"),
-			};
-
-		private static readonly Dictionary<uint, int> vfeModesToIndexes =
-			new Dictionary<uint, int>();
-
-		#endregion
-
-		#region Static initialization
-
-		static EnrollmentOptionsForm()
-		{
-			int idx = 0;
-			foreach (KeyValuePair<uint, string> pair in vfeModes)
-			{
-				// Each mode's index here equals its item index in vfeModeComboBox.
-				vfeModesToIndexes.Add(pair.Key, idx++);
-			}
-		}
-
-		#endregion
-
 		#region Construction
 
 		public EnrollmentOptionsForm()
@@ -66,7 +14,8 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			InitializeComponent();
 
 			vfeModeComboBox.BeginUpdate();
-			foreach (KeyValuePair<uint, string> pair in vfeModes)
+			// The extractor has the matcher's modes.
+			foreach (KeyValuePair<uint, string> pair in MatchingOptionsForm.vfmModes)
 			{
 				vfeModeComboBox.Items.Add(pair.Value);
 			}
@@ -99,8 +48,8 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			minimalMinutiaCountNumericUpDown.Value = settings.FPMinimalMinutiaCount;
 
 			VFExtractor extractor = Data.VFExtractor;
-			// Throws KeyNotFoundException if the extractor holds a mode code not listed in vfeModes.
-			vfeModeComboBox.SelectedIndex = vfeModesToIndexes[extractor.Mode];
+			// Throws KeyNotFoundException if the extractor holds a mode code not listed in vfmModes.
+			vfeModeComboBox.SelectedIndex = MatchingOptionsForm.vfmModesToIndexes[extractor.Mode];
 			vfeTemplateSizeComboBox.SelectedItem = extractor.TemplateSize;
 			vfeReturnedImageComboBox.SelectedItem = extractor.ReturnedImage;
 			vfeUseQualityCheckBox.Checked = extractor.UseQuality;
@@ -136,7 +85,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				settings.FPMinimalMinutiaCount = (int)minimalMinutiaCountNumericUpDown.Value;
 
 				VFExtractor extractor = Data.VFExtractor;
-				extractor.Mode = vfeModes[vfeModeComboBox.SelectedIndex].Key;
+				extractor.Mode = MatchingOptionsForm.vfmModes[vfeModeComboBox.SelectedIndex].Key;
 				extractor.TemplateSize = (VfeTemplateSize)vfeTemplateSizeComboBox.SelectedItem;
 				extractor.ReturnedImage = (VfeReturnedImage)vfeReturnedImageComboBox.SelectedItem;
 				extractor.UseQuality = vfeUseQualityCheckBox.Checked;

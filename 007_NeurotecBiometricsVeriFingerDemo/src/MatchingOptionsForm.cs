@@ -9,7 +9,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 	{
 		#region Private fields
 
-		private static readonly KeyValuePair<uint, string>[] vfmModes =
+		internal static readonly KeyValuePair<uint, string>[] vfmModes =
 			new KeyValuePair<uint, string>[]
 			{
 				new KeyValuePair<uint, string>(0, "General"),
@@ -43,7 +43,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				new KeyValuePair<uint, string>(2100, "Tacoma CMOS"),
 			};
 		
-		private static readonly Dictionary<uint, int> vfmModesToIndexes = 
+		internal static readonly Dictionary<uint, int> vfmModesToIndexes = 
 			new Dictionary<uint, int>();
 
 		#endregion
