@@ -136,8 +136,8 @@ namespace Neurotec.Tests
 		[Fact]
 		public void SavedTemplateReopensUnchanged()
 		{
-			NFRecord r = f.Record;
-			using (var copy = new NFRecord(f.Finger))
+			NFRecord r = f.Record, copy;
+			using (copy = new NFRecord(f.Finger))
 			{
 				Assert.Equal(new object[] { r.Width, r.Height, r.HorzResolution, r.VertResolution, r.Quality, r.G, r.Minutiae.Count },
 					new object[] { copy.Width, copy.Height, copy.HorzResolution, copy.VertResolution, copy.Quality, copy.G, copy.Minutiae.Count });
@@ -148,6 +148,7 @@ namespace Neurotec.Tests
 				}
 			}
 			Assert.Equal(r.G, NFRecord.GetG(f.Finger));
+			Assert.Throws<ObjectDisposedException>(() => copy.Minutiae.Count);
 		}
 
 		[Fact]

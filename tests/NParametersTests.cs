@@ -12,11 +12,11 @@ namespace Neurotec.Tests
 	{
 		private readonly Dictionary<ushort, int> types = new Dictionary<ushort, int>
 		{
-			{ 1, 6 }, { 2, 10 }, { 3, 20 }, { 4, 100 }, { 5, 0x0400 | 6 }, { 6, 8 }, { 7, 2 },
+			{ 1, 6 }, { 2, 10 }, { 3, 20 }, { 4, 100 }, { 5, 0x0400 | 6 }, { 6, 8 }, { 7, 2 }, { 8, 0x0400 | 10 },
 		};
 		private readonly Dictionary<ushort, object> values = new Dictionary<ushort, object>
 		{
-			{ 1, 42 }, { 2, 7 }, { 3, (byte)'x' }, { 4, "engine" }, { 5, new int[] { 1, 2, 3 } }, { 6, 5L },
+			{ 1, 42 }, { 2, 7 }, { 3, (byte)'x' }, { 4, "engine" }, { 5, new int[] { 1, 2, 3 } }, { 6, 5L }, { 8, new int[] { 1, 0, 2 } },
 		};
 		private readonly List<bool> stringCalls = new List<bool>();
 
@@ -99,6 +99,10 @@ namespace Neurotec.Tests
 			SetValue(5, new[] { 4, 5, 6 });
 			Assert.Equal(new[] { 4, 5, 6 }, (int[])values[5]);
 			Assert.Throws<ArgumentException>(() => SetValue(5, new[] { 1, 2 }));
+
+			// A bool array travels as one int per element, with or without a part id.
+			Assert.Equal(new[] { true, false, true }, (bool[])GetValue(8));
+			Assert.Equal(new[] { true, false, true }, (bool[])NParameters.GetValue(IntPtr.Zero, 1, 8, (h, part, id, p) => Get(h, id, p)));
 		}
 
 		[Fact]

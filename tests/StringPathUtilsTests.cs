@@ -22,6 +22,7 @@ namespace Neurotec.Tests
 		[InlineData(-2, 1, "e")]
 		[InlineData(0, 2, "abcdef")]
 		[InlineData(2, -3, "aef")]
+		[InlineData(5, 9, "ef")]
 		public void Center(int index, int count, string expected)
 		{
 			Assert.Equal(expected, StringUtils.GetCenter("abcdef", index, count));
@@ -54,6 +55,7 @@ namespace Neurotec.Tests
 		[InlineData("a/b/c", 0, "b/c")]
 		[InlineData("a/b/c", -1, "a/b/c")]
 		[InlineData("a/b/c", 5, "c")]
+		[InlineData("//srv/share/a", 0, "share/a")]
 		public void RemoveRoot(string path, int index, string expected)
 		{
 			Assert.Equal(expected, PathUtils.RemoveRoot(path, index));

@@ -258,7 +258,7 @@ namespace Neurotec
 			{
 				// Arrays are sized by the engine's reported length; scalars are boxed in their
 				// native representation so they can be pinned.
-				Object obj = parameterType.IsArray ? Array.CreateInstance(parameterType.GetElementType(), GetArrayLength(parameterId, getParameter)) : Activator.CreateInstance(GetUnmanagedType(parameterType));
+				Object obj = parameterType.IsArray ? Array.CreateInstance(GetUnmanagedType(parameterType).GetElementType(), GetArrayLength(parameterId, getParameter)) : Activator.CreateInstance(GetUnmanagedType(parameterType));
 				// Pinning keeps the GC from moving the object while native code writes through its
 				// address.
 				GCHandle gch = GCHandle.Alloc(obj, GCHandleType.Pinned);
@@ -324,7 +324,7 @@ namespace Neurotec
 			}
 			else
 			{
-				Object obj = parameterType.IsArray ? Array.CreateInstance(parameterType.GetElementType(), GetArrayLength(partId, parameterId, getParameter)) : Activator.CreateInstance(GetUnmanagedType(parameterType));
+				Object obj = parameterType.IsArray ? Array.CreateInstance(GetUnmanagedType(parameterType).GetElementType(), GetArrayLength(partId, parameterId, getParameter)) : Activator.CreateInstance(GetUnmanagedType(parameterType));
 				GCHandle gch = GCHandle.Alloc(obj, GCHandleType.Pinned);
 				try
 				{

@@ -1037,8 +1037,8 @@ namespace Neurotec.Biometrics
 				owner.Check();
 				NResult.Check(NFRecordAddMinutia(owner.handle, ref value));
 				version++;
-				// This returns the count after the add, read back from the native record.
-				return Count;
+				// This returns the new item's index: the count, read back from the native record, less one.
+				return Count - 1;
 			}
 
 			public void CopyTo(NFMinutia[] array, int index)
@@ -1626,7 +1626,7 @@ namespace Neurotec.Biometrics
 				owner.Check();
 				NResult.Check(NFRecordAddCore(owner.handle, ref value));
 				version++;
-				return Count;
+				return Count - 1;
 			}
 
 			public void CopyTo(NFCore[] array, int index)
@@ -1932,7 +1932,7 @@ namespace Neurotec.Biometrics
 				owner.Check();
 				NResult.Check(NFRecordAddDelta(owner.handle, ref value));
 				version++;
-				return Count;
+				return Count - 1;
 			}
 
 			public void CopyTo(NFDelta[] array, int index)
@@ -2238,7 +2238,7 @@ namespace Neurotec.Biometrics
 				owner.Check();
 				NResult.Check(NFRecordAddDoubleCore(owner.handle, ref value));
 				version++;
-				return Count;
+				return Count - 1;
 			}
 
 			public void CopyTo(NFDoubleCore[] array, int index)
@@ -2433,7 +2433,7 @@ namespace Neurotec.Biometrics
 		{
 			// Clearing the handle after the free makes a second Dispose a no-op and makes later
 			// member calls throw ObjectDisposedException.
-			if (handle != IntPtr.Zero && !IsOwned)
+			if (handle != IntPtr.Zero && IsOwned)
 			{
 				NFRecordFree(handle);
 				handle = IntPtr.Zero;

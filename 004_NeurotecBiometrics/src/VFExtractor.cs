@@ -543,10 +543,10 @@ namespace Neurotec.Biometrics
             GCHandle[] handles = new GCHandle[count];
             IntPtr[] pointers = new IntPtr[count];
             int[] sizes = new int[count];
+            // A null element is rejected before any is pinned.
+            if (Array.IndexOf(templates, null) != -1) throw new ArgumentException();
             for (int i = 0; i != count; i++)
             {
-                // A null element is rejected before it is pinned.
-                if (templates[i] == null) throw new ArgumentException();
                 handles[i] = GCHandle.Alloc(templates[i], GCHandleType.Pinned);
                 pointers[i] = handles[i].AddrOfPinnedObject();
                 sizes[i] = templates[i].Length;
@@ -590,9 +590,9 @@ namespace Neurotec.Biometrics
             GCHandle[] handles = new GCHandle[count];
             IntPtr[] pointers = new IntPtr[count];
             int[] sizes = new int[count];
+            if (Array.IndexOf(templates, null) != -1) throw new ArgumentException();
             for (int i = 0; i != count; i++)
             {
-                if (templates[i] == null) throw new ArgumentException();
                 handles[i] = GCHandle.Alloc(templates[i], GCHandleType.Pinned);
                 pointers[i] = handles[i].AddrOfPinnedObject();
                 sizes[i] = templates[i].Length;

@@ -117,7 +117,7 @@ namespace Neurotec.Biometrics
 			if (destinationMatcher == null) throw new ArgumentNullException("destinationMatcher");
 			sourceMatcher.Check();
 			destinationMatcher.Check();
-			NResult.Check(VfmCopyParameters(sourceMatcher.handle, destinationMatcher.handle));
+			NResult.Check(VfmCopyParameters(destinationMatcher.handle, sourceMatcher.handle));
 		}
 
 		/// <summary>

@@ -43,13 +43,13 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			if (count != 0)
 			{
 				cumItems[0] = valueCount = items[0];
-				sum = valueCount * min;
+				sum = (long)valueCount * min;
 				for (int i = 1; i < count; ++i)
 				{
 					int val = items[i];
 					cumItems[i] = cumItems[i - 1] + val;
 					valueCount += val;
-					sum += val * (min + i);
+					sum += (long)val * (min + i);
 				}
 			}
 			else

@@ -144,10 +144,8 @@ namespace Neurotec.Biometrics.VeriFingerDemo
             // the first threshold whose FAR meets the target when walking from the lenient end.
             double previousDiff = far - GetFar(start);
             int value = start;
-            // The start value is already measured by previousDiff, so the scan moves on one; this
-            // adds +1 even when step is -1, which then makes the loop start at start+1 and walk
-            // down.
-            value++;
+            // The start value is already measured by previousDiff, so the scan moves on one step.
+            value += step;
             while (value != end)
             {
                 double diff = far - GetFar(value);
@@ -299,7 +297,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
             // arithmetic rather than an exception.
             double previousDiff = farFrrRatio - GetFar(start) / GetFrr(start);
             int value = start;
-            value++;
+            value += step;
             while (value != end)
             {
                 double diff = farFrrRatio - GetFar(value) / GetFrr(value);
@@ -540,9 +538,9 @@ namespace Neurotec.Biometrics.VeriFingerDemo
                 int valueAtFar = GetValueAtFar(0d);
                 int valueAtEer = GetValueAtEer();
                 int valueAtFrr = GetValueAtFrr(0d);
-                yield return new ProbabilityValuePair(GetWer(valueAtFar), valueAtFar);
-                yield return new ProbabilityValuePair(GetWer(valueAtEer), valueAtEer);
-                yield return new ProbabilityValuePair(GetWer(valueAtFrr), valueAtFrr);
+                yield return new ProbabilityValuePair(GetWer(valueAtFar, priorGIDistribution), valueAtFar);
+                yield return new ProbabilityValuePair(GetWer(valueAtEer, priorGIDistribution), valueAtEer);
+                yield return new ProbabilityValuePair(GetWer(valueAtFrr, priorGIDistribution), valueAtFrr);
                 yield break;
             }
             int start, end, step;

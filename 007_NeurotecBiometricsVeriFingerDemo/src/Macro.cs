@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace Neurotec.Biometrics.VeriFingerDemo
@@ -1249,14 +1250,14 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 								if (gotF)
 								{
 									type = typeof(float);
-									// float.Parse and double.Parse use the current culture, so a
-									// culture with a decimal comma may reject "1.5".
-									value = float.Parse(numberString);
+									// The invariant culture reads '.' as the decimal point in any
+									// culture.
+									value = float.Parse(numberString, CultureInfo.InvariantCulture);
 								}
 								else
 								{
 									type = typeof(double);
-									value = double.Parse(numberString);
+									value = double.Parse(numberString, CultureInfo.InvariantCulture);
 								}
 							}
 							else
@@ -1349,11 +1350,15 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				}
 				index++;
 			}
-			// Text that is empty or all whitespace after '$' ends here. Input cut off in the
-			// middle of an argument does not end here and returns with its slots left null.
+			// Text that is empty or all whitespace after '$' ends here, and so does input cut off
+			// before the closing ')'.
 			if (status == MacroStatus.Uninitialized)
 			{
 				throw new MacroException("Arguments not found", index);
+			}
+			if (status != MacroStatus.Finished)
+			{
+				throw new MacroException("Unexpected end of arguments", index);
 			}
 			return result;
 		}

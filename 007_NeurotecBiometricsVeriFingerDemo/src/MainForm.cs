@@ -433,7 +433,16 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 					int countThreshold;
 					// The duplicate search stops at the first matching record and ignores
 					// ShowAllMatchingResults.
-					MatchingResult? result = Identify(nfRecordForm.Template, false, false, out matchedCount, out countThreshold, out results, out matchTime, out seTime);
+					MatchingResult? result;
+					try
+					{
+						result = Identify(nfRecordForm.Template, false, false, out matchedCount, out countThreshold, out results, out matchTime, out seTime);
+					}
+					catch (Exception ex)
+					{
+						MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						return;
+					}
 					if (result != null)
 					{
 						MessageBox.Show(string.Format("Duplicate found: \"{0}\"", result.Value.RecordID), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -407,6 +407,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				string message = string.Format("Extraction error: {0}", ex.Message);
 				LogLine(message);
 				MessageBox.Show(message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				resultImage.Dispose();
 				// Returning here leaves availableCount unchanged, so the next image retries the
 				// same slot.
 				return;
@@ -578,7 +579,11 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 					imageResolutionForm.HorzResolution = hr;
 					imageResolutionForm.VertResolution = vr;
 					// Cancelling the resolution prompt abandons the load.
-					if (imageResolutionForm.ShowDialog() != DialogResult.OK) return;
+					if (imageResolutionForm.ShowDialog() != DialogResult.OK)
+					{
+						image.Dispose();
+						return;
+					}
 					hr = imageResolutionForm.HorzResolution;
 					vr = imageResolutionForm.VertResolution;
 				}
@@ -586,6 +591,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				// Converted to grayscale with the chosen resolution, since OnImage requires an
 				// NGrayscaleImage.
 				NGrayscaleImage grayscaleImage = (NGrayscaleImage)NImage.FromImage(NPixelFormat.Grayscale, 0, hr, vr, image);
+				image.Dispose();
 				OnImage(grayscaleImage, string.Format("Image loaded from file \"{0}\"", fileName));
 			}
 		}
@@ -660,7 +666,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				// FilterIndex - 1.
 				NImageFormat format = NImageFormat.Formats[saveFileDialog.FilterIndex - 1];
 				string fileName = saveFileDialog.FileName;
-				if (Path.GetExtension(fileName) == null) fileName = string.Concat(fileName, '.', format.DefaultFileExtension);
+				if (string.IsNullOrEmpty(Path.GetExtension(fileName))) fileName = string.Concat(fileName, '.', format.DefaultFileExtension);
 				try
 				{
 					format.SaveImage(image, fileName);

@@ -61,11 +61,11 @@ namespace Neurotec.Biometrics.VeriFingerDemo
             if (index < -1) throw new ArgumentOutOfRangeException("index", index, "Index is less than -1");
 
             var offset = 0;
-            // A path starting with two separators (a UNC path) gets three extra separators to
+            // A path starting with two separators (a UNC path) gets two extra separators to
             // pass, so index 0 on "\\srv\share\a" gives "share\a".
             if (index != -1 && path.Length > 2 && Array.IndexOf(directorySeparatorChars, path[0]) != -1 && Array.IndexOf(directorySeparatorChars, path[1]) != -1)
             {
-                index += 3;
+                index += 2;
             }
             while (index != -1)
             {

@@ -70,7 +70,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			}
 			else
 			{
-				return str.Substring(index, count);
+				return str.Substring(index, Math.Min(count, len - index));
 			}
 		}
 
