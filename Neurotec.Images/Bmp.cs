@@ -152,9 +152,6 @@ namespace Neurotec.Images
             {
                 case PixelFormat.Format16bppRgb555:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Rgb;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format16bppRgb555;
                         bitsPerPixel = 16;
                         // In 5-5-5 layout the top bit is unused, red is bits 10 to 14, green 5 to
@@ -166,9 +163,6 @@ namespace Neurotec.Images
                     }
                 case PixelFormat.Format16bppRgb565:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Rgb;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format16bppRgb565;
                         bitsPerPixel = 16;
                         // In 5-6-5 layout green gets six bits, for example 0x07e0 covers bits 5 to
@@ -181,18 +175,12 @@ namespace Neurotec.Images
                 case PixelFormat.Format24bppRgb:
                 case PixelFormat.Format48bppRgb:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Rgb;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format24bppRgb;
                         bitsPerPixel = 24;
                         break;
                     }
                 case PixelFormat.Format32bppRgb:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Rgb;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format32bppRgb;
                         bitsPerPixel = 32;
                         // The high byte of each 32-bit pixel is unused, so no alpha mask is set.
@@ -203,9 +191,6 @@ namespace Neurotec.Images
                     }
                 case PixelFormat.Format16bppArgb1555:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.RgbA;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format16bppArgb1555;
                         bitsPerPixel = 16;
                         // Bit 15 is a one-bit alpha flag; the colour masks match the 5-5-5 layout.
@@ -218,9 +203,6 @@ namespace Neurotec.Images
                 case PixelFormat.Format64bppArgb:
                 case PixelFormat.Format32bppArgb:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.RgbA;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format32bppArgb;
                         bitsPerPixel = 32;
                         alphaMask = 0xff000000;
@@ -232,9 +214,6 @@ namespace Neurotec.Images
                 case PixelFormat.Format64bppPArgb:
                 case PixelFormat.Format32bppPArgb:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.RgbPA;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format32bppPArgb;
                         bitsPerPixel = 32;
                         alphaMask = 0xff000000;
@@ -248,36 +227,24 @@ namespace Neurotec.Images
                     }
                 case PixelFormat.Format1bppIndexed:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Indexed1;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format1bppIndexed;
                         bitsPerPixel = 1;
                         break;
                     }
                 case PixelFormat.Format4bppIndexed:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Indexed4;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format4bppIndexed;
                         bitsPerPixel = 4;
                         break;
                     }
                 case PixelFormat.Format8bppIndexed:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.Indexed8;
-#pragma warning restore 0219
                         pixelFormat = PixelFormat.Format8bppIndexed;
                         bitsPerPixel = 8;
                         break;
                     }
                 case PixelFormat.Format16bppGrayScale:
                     {
-#pragma warning disable 0219
-                        NPixelFormat pf = NPixelFormat.GrayscaleW;
-#pragma warning restore 0219
                         // 16-bit grayscale is locked as 24-bit RGB, so native code receives colour
                         // data rather than grayscale samples.
                         pixelFormat = PixelFormat.Format24bppRgb;
@@ -360,10 +327,10 @@ namespace Neurotec.Images
                 {
                     // Palette entries are written straight into the image's native palette memory,
                     // so its element type must match the NRgbA or NRgb choice made from hasAlpha.
-                    IntPtr pl = image.Palette == null ? IntPtr.Zero : image.Palette.Entries;
+                    IntPtr paletteEntries = image.Palette == null ? IntPtr.Zero : image.Palette.Entries;
                     if (hasAlpha)
                     {
-                        IntPtr p = pl;
+                        IntPtr p = paletteEntries;
                         uint structSize = (uint)Marshal.SizeOf(typeof(NRgbA));
                         for (uint i = 0; i != paletteLength; i++)
                         {
@@ -375,7 +342,7 @@ namespace Neurotec.Images
                     }
                     else
                     {
-                        IntPtr p = pl;
+                        IntPtr p = paletteEntries;
                         uint structSize = (uint)Marshal.SizeOf(typeof(NRgb));
                         for (uint i = 0; i != paletteLength; i++)
                         {
@@ -640,7 +607,7 @@ namespace Neurotec.Images
                         for (uint i = 0; i != paletteLength; i++)
                         {
                             NRgbA rgba = ((NRgbA)Marshal.PtrToStructure(p, structType));
-                            paletteEntries[i] = Color.FromArgb((int)rgba.Alpha, (int)rgba.Red, (int)rgba.Green, (int)rgba.Blue);
+                            paletteEntries[i] = Color.FromArgb(rgba.Alpha, rgba.Red, rgba.Green, rgba.Blue);
                             p = (IntPtr)((long)p + structSize);
                         }
                     }
@@ -652,7 +619,7 @@ namespace Neurotec.Images
                         for (uint i = 0; i != paletteLength; i++)
                         {
                             NRgb rgb = ((NRgb)Marshal.PtrToStructure(p, structType));
-                            paletteEntries[i] = Color.FromArgb((int)rgb.Red, (int)rgb.Green, (int)rgb.Blue);
+                            paletteEntries[i] = Color.FromArgb(rgb.Red, rgb.Green, rgb.Blue);
                             p = (IntPtr)((long)p + structSize);
                         }
                     }

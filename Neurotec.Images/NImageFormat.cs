@@ -443,10 +443,10 @@ namespace Neurotec.Images
 		/// </summary>
 		static NImageFormat()
 		{
-			IntPtr handle;
+			IntPtr bmpHandle;
 
-			NResult.Check(NImageFormatGetBmp(out handle));
-			Bmp = new NImageFormat(handle);
+			NResult.Check(NImageFormatGetBmp(out bmpHandle));
+			Bmp = new NImageFormat(bmpHandle);
 			Formats.Add(Bmp);
 
 			IntPtr tiffHandle;
@@ -473,7 +473,7 @@ namespace Neurotec.Images
 				NResult.Check(NImageFormatGetFormat(i, out value));
 				// BMP and TIFF are already registered, so their handles are skipped here to keep
 				// one wrapper per native handle.
-				if (value != handle && value != tiffHandle)
+				if (value != bmpHandle && value != tiffHandle)
 					Formats.Add(new NImageFormat(value));
 			}
 		}

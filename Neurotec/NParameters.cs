@@ -204,7 +204,7 @@ namespace Neurotec
 				// A negative return is an error code and must be checked before it is used as a
 				// size.
 				NResult.Check(size);
-				IntPtr ptr = Marshal.AllocHGlobal((int)(size + 1));
+				IntPtr ptr = Marshal.AllocHGlobal(size + 1);
 				try
 				{
 					NResult.Check(getParameter(handle, parameter, ptr));
@@ -281,7 +281,7 @@ namespace Neurotec
 			{
 				int size = getParameter(handle, partId, parameter, IntPtr.Zero);
 				NResult.Check(size);
-				IntPtr ptr = Marshal.AllocHGlobal((int)(size + 1));
+				IntPtr ptr = Marshal.AllocHGlobal(size + 1);
 				try
 				{
 					NResult.Check(getParameter(handle, partId, parameter, ptr));
