@@ -180,7 +180,7 @@ namespace Neurotec.Biometrics
 		{
 			// One unit is π/128 radians, so 256 units make a full turn. For example, 64 gives π/2
 			// and 1 gives about 0.0245.
-			return (double)value * Math.PI / 128;
+			return value * Math.PI / 128;
 		}
 
 		internal static byte AngleFromDouble(double value)
@@ -195,7 +195,7 @@ namespace Neurotec.Biometrics
 			// Only 0 to 255 are angles. Any other value, including −1, maps to NaN.
 			if (value >= 0 && value < 256)
 			{
-				return (double)value * Math.PI / 128;
+				return value * Math.PI / 128;
 			}
 			return double.NaN;
 		}

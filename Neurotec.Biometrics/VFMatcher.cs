@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace Neurotec.Biometrics
 {
@@ -90,10 +91,10 @@ namespace Neurotec.Biometrics
 
 		// ==========================================================
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern bool VfmIsRegistered();
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmCopyParameters(IntPtr hDstMatcher, IntPtr hSrcMatcher);
 
 		/// <summary>
@@ -135,42 +136,42 @@ namespace Neurotec.Biometrics
 
 		// ==========================================================
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmCreate(out IntPtr hMatcher);
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern void VfmFree(IntPtr hMatcher);
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmReset(IntPtr hMatcher);
 
 		/// <summary>
 		/// This overload takes the details pointer as IntPtr so IntPtr.Zero can be passed when no
 		/// details are wanted. The next overload receives the native details pointer.
 		/// </summary>
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmVerify(IntPtr hMatcher, IntPtr template1, UIntPtr template1Size, IntPtr template2, UIntPtr template2Size, IntPtr ppMatchDetails, out int score);
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmVerify(IntPtr hMatcher, IntPtr template1, UIntPtr template1Size, IntPtr template2, UIntPtr template2Size, out IntPtr pMatchDetails, out int score);
 		
 		/// <summary>
 		/// The same split as VfmVerify: IntPtr.Zero requests no details, and the out form receives
 		/// a details pointer that IdentifyNext later fills.
 		/// </summary>
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmIdentifyStart(IntPtr hMatcher, IntPtr templ, UIntPtr templSize, IntPtr ppMatchDetails);
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmIdentifyStart(IntPtr hMatcher, IntPtr templ, UIntPtr templSize, out IntPtr pMatchDetails);
 		
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmIdentifyNext(IntPtr hMatcher, IntPtr templ, UIntPtr templSize, IntPtr pMatchDetails, out int score);
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmIdentifyEnd(IntPtr hMatcher);
 
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmGetParameter(IntPtr hMatcher, uint parameterId, IntPtr pValue);
-		[global::System.Runtime.InteropServices.DllImport(VFMatcher.DllName)]
+		[DllImport(VFMatcher.DllName)]
 		private static extern int VfmSetParameter(IntPtr hMatcher, uint parameterId, IntPtr pValue);
 
 		// ==========================================================
@@ -255,8 +256,8 @@ namespace Neurotec.Biometrics
 
 			// Both arrays are pinned so the garbage collector cannot move them while native code
 			// reads through the raw addresses.
-			global::System.Runtime.InteropServices.GCHandle t1Handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template1, global::System.Runtime.InteropServices.GCHandleType.Pinned);
-			global::System.Runtime.InteropServices.GCHandle t2Handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template2, global::System.Runtime.InteropServices.GCHandleType.Pinned);
+			GCHandle t1Handle = GCHandle.Alloc(template1, GCHandleType.Pinned);
+			GCHandle t2Handle = GCHandle.Alloc(template2, GCHandleType.Pinned);
 
 			try
 			{
@@ -275,8 +276,8 @@ namespace Neurotec.Biometrics
 			if (template1 == null) throw new ArgumentNullException("template1");
 			if (template2 == null) throw new ArgumentNullException("template2");
 
-			global::System.Runtime.InteropServices.GCHandle t1Handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template1, global::System.Runtime.InteropServices.GCHandleType.Pinned);
-			global::System.Runtime.InteropServices.GCHandle t2Handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template2, global::System.Runtime.InteropServices.GCHandleType.Pinned);
+			GCHandle t1Handle = GCHandle.Alloc(template1, GCHandleType.Pinned);
+			GCHandle t2Handle = GCHandle.Alloc(template2, GCHandleType.Pinned);
 
 			try
 			{
@@ -315,16 +316,14 @@ namespace Neurotec.Biometrics
 		{
 			if (template == null) throw new ArgumentNullException("template");
 
-			// This local GCHandle hides the handle field inside this method only. The overload
-			// called below still reads the field.
-			global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template, global::System.Runtime.InteropServices.GCHandleType.Pinned);
+			GCHandle hTemplate = GCHandle.Alloc(template, GCHandleType.Pinned);
 			try
 			{
-				IdentifyStart(handle.AddrOfPinnedObject(), template.Length);
+				IdentifyStart(hTemplate.AddrOfPinnedObject(), template.Length);
 			}
 			finally
 			{
-				handle.Free();
+				hTemplate.Free();
 			}
 		}
 
@@ -332,14 +331,14 @@ namespace Neurotec.Biometrics
 		{
 			if (template == null) throw new ArgumentNullException("template");
 
-			global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template, global::System.Runtime.InteropServices.GCHandleType.Pinned);
+			GCHandle hTemplate = GCHandle.Alloc(template, GCHandleType.Pinned);
 			try
 			{
-				IdentifyStart(handle.AddrOfPinnedObject(), template.Length, out matchDetails);
+				IdentifyStart(hTemplate.AddrOfPinnedObject(), template.Length, out matchDetails);
 			}
 			finally
 			{
-				handle.Free();
+				hTemplate.Free();
 			}
 		}
 
@@ -365,21 +364,21 @@ namespace Neurotec.Biometrics
 		
 		public int IdentifyNext(byte[] template)
 		{
-			return IdentifyNext(template, (VfmMatchDetails)null);
+			return IdentifyNext(template, null);
 		}
 		
 		public int IdentifyNext(byte[] template, VfmMatchDetails matchDetails)
 		{
 			if (template == null) throw new ArgumentNullException("template");
 
-			global::System.Runtime.InteropServices.GCHandle handle = global::System.Runtime.InteropServices.GCHandle.Alloc(template, global::System.Runtime.InteropServices.GCHandleType.Pinned);
+			GCHandle hTemplate = GCHandle.Alloc(template, GCHandleType.Pinned);
 			try
 			{
-				return IdentifyNext(handle.AddrOfPinnedObject(), template.Length, matchDetails);
+				return IdentifyNext(hTemplate.AddrOfPinnedObject(), template.Length, matchDetails);
 			}
 			finally
 			{
-				handle.Free();
+				hTemplate.Free();
 			}
 		}
 

@@ -120,7 +120,7 @@ namespace Neurotec.Biometrics
 			{
 				Check();
 				// Converts to radians: 64 gives π/2, and 128 gives π.
-				return (double)data.Rotation * Math.PI / 128.0;
+				return data.Rotation * Math.PI / 128.0;
 			}
 		}
 
