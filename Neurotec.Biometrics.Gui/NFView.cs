@@ -27,7 +27,7 @@ namespace Neurotec.Biometrics.Gui
 		/// <summary>
 		/// This is the diameter of the hover ring, 13 at zoom 1.
 		/// </summary>
-		private const int minutiaDrawRadius2 = minutiaDrawRadius * 2 - 1;
+		private const int minutiaHoverDrawRadius = minutiaDrawRadius * 2 - 1;
 		private const int minutiaDrawLineLength = 10;
 
 		private System.ComponentModel.IContainer components;
@@ -159,14 +159,14 @@ namespace Neurotec.Biometrics.Gui
 			// by half of it. All sizes scale with zoom.
 			float r = minutiaDrawRadius * this.zoom;
 			float r2 = r / 2.0f;
-			float hr = minutiaDrawRadius2 * this.zoom;
+			float hr = minutiaHoverDrawRadius * this.zoom;
 			float hr2 = hr / 2.0f;
 			float dx = minutiaDrawLineLength * this.zoom;
 			// Minutia coordinates are treated as 500-per-inch units and mapped to view pixels at
 			// the common view resolution. For example, X = 100, zoom 2 and horzResolution 1000
 			// give 100 * 2 * 1000 / 500 = 400 pixels, plus the scroll offset.
-			float x = (minutia.X * this.zoom) * this.horzResolution / 500f + sx;
-			float y = (minutia.Y * this.zoom) * this.vertResolution / 500f + sy;
+			float x = (minutia.X * this.zoom) * this.horzResolution / NFRecord.Resolution + sx;
+			float y = (minutia.Y * this.zoom) * this.vertResolution / NFRecord.Resolution + sy;
 			g.DrawEllipse(pen, x - r2, y - r2, r, r);
 			if (isHovered)
 			{
@@ -175,7 +175,7 @@ namespace Neurotec.Biometrics.Gui
 			}
 			// The angle is used as radians. Because the screen Y axis points down, a positive
 			// angle turns clockwise.
-			double a = (double)minutia.Angle;
+			double a = minutia.Angle;
 			float dx2 = (float)(dx * Math.Cos(a));
 			float dy2 = (float)(dx * Math.Sin(a));
 			g.DrawLine(pen, x, y, x + dx2, y + dy2);
@@ -191,11 +191,11 @@ namespace Neurotec.Biometrics.Gui
 
 			// The screen offset is converted into zoomed 500-per-inch units so it can be compared
 			// directly with minutia.X * zoom.
-			float sDx = (x - sx) * 500 / this.horzResolution;
-			float sDy = (y - sy) * 500 / this.vertResolution;
+			float sDx = (x - sx) * NFRecord.Resolution / this.horzResolution;
+			float sDy = (y - sy) * NFRecord.Resolution / this.vertResolution;
 			// The hit radius is 3 * zoom screen pixels in those units. At 500 dpi and zoom 2, r /
 			// horzResolution is 6, so r2 is 36.
-			float r = minutiaSelectRadius * 500f * this.zoom;
+			float r = minutiaSelectRadius * NFRecord.Resolution * this.zoom;
 			float r2 = (r / this.horzResolution) * (r / this.vertResolution);
 
 			// This requires a non-null template. Both mouse handlers check for one before calling.
@@ -225,8 +225,8 @@ namespace Neurotec.Biometrics.Gui
 
 			// This is the inverse of the drawing mapping without the zoom. The cast truncates
 			// toward zero.
-			int newX = (int)((x - sx) * 500 / (this.horzResolution * this.zoom));
-			int newY = (int)((y - sy) * 500 / (this.vertResolution * this.zoom));
+			int newX = (int)((x - sx) * NFRecord.Resolution / (this.horzResolution * this.zoom));
+			int newY = (int)((y - sy) * NFRecord.Resolution / (this.vertResolution * this.zoom));
 
 			return new Point(newX, newY);
 		}
@@ -406,9 +406,9 @@ namespace Neurotec.Biometrics.Gui
 			// neighbour array. MinutiaeNeighbours is indexed in parallel with Minutiae.
 			if (selectionIndex >= 0 && hoverIndex >= 0)
 			{
-				IList template = this.template.MinutiaeNeighbours;
+				IList minutiaeNeighbours = this.template.MinutiaeNeighbours;
 
-				NFMinutiaNeighbour[] neighbours = (NFMinutiaNeighbour[])template[selectionIndex];
+				NFMinutiaNeighbour[] neighbours = (NFMinutiaNeighbour[])minutiaeNeighbours[selectionIndex];
 				foreach (NFMinutiaNeighbour neighbour in neighbours)
 				{
 					if (neighbour.Index == hoverIndex)
@@ -756,7 +756,7 @@ namespace Neurotec.Biometrics.Gui
 
 		// Zoom level property
 		[Category("Apperance")]
-		[DefaultValue((float)1.0f)]
+		[DefaultValue(1.0f)]
 		public float Zoom
 		{
 			get
