@@ -110,7 +110,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
         /// <summary>
         /// Rates are fractions in 0..1, not percentages; for example 0.01 means 1%.
         /// </summary>
-        private static void CheckPercent(double value)
+        private static void CheckRate(double value)
         {
             if (value < 0d || value > 1d)
                 throw new ArgumentOutOfRangeException("value", "value is less than zero or greater than one");
@@ -118,11 +118,11 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 
         /// <summary>
         /// Returns a score threshold whose FAR matches the given rate, scanning only the impostor
-        /// score range; the rate must lie in 0..1 or CheckPercent throws.
+        /// score range; the rate must lie in 0..1 or CheckRate throws.
         /// </summary>
         public int GetValueAtFar(double far)
         {
-            CheckPercent(far);
+            CheckRate(far);
             int min = impostors.Min;
             int max = impostors.Max;
             int start, end, step;
@@ -171,7 +171,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
         /// </summary>
         public int GetValueAtFrr(double frr)
         {
-            CheckPercent(frr);
+            CheckRate(frr);
             int min = genuines.Min;
             int max = genuines.Max;
             int start, end, step;

@@ -35,17 +35,17 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				if (item == null) throw new ArgumentNullException("item");
 
 				int i = 0;
-				int hit;
+				int comparison;
 				foreach (MacroItem nextItem in items)
 				{
 					// Add keeps items sorted by ordinal CompareTo on Name and rejects an exact
 					// name match. The insert point is the first item whose name sorts after the
 					// new one.
-					hit = nextItem.Name.CompareTo(item.Name);
-					if (hit == 0) throw new ArgumentException("Item with the same name already exists", "item");
+					comparison = nextItem.Name.CompareTo(item.Name);
+					if (comparison == 0) throw new ArgumentException("Item with the same name already exists", "item");
 					// Because the list is sorted, the scan can stop at the first larger name. Any
 					// duplicate would have appeared before that point.
-					if (hit > 0) break;
+					if (comparison > 0) break;
 					i++;
 				}
 				items.Insert(i, item);

@@ -130,7 +130,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				(System.Reflection.AssemblyTitleAttribute)assembly.
 				GetCustomAttributes(typeof(System.Reflection.AssemblyTitleAttribute), false)[0];
 			Version version = assembly.GetName().Version;
-			System.Reflection.AssemblyInformationalVersionAttribute[] assemblyInformationlVersionAttributes =
+			System.Reflection.AssemblyInformationalVersionAttribute[] assemblyInformationalVersionAttributes =
 				(System.Reflection.AssemblyInformationalVersionAttribute[])assembly.
 				GetCustomAttributes(typeof(System.Reflection.AssemblyInformationalVersionAttribute), false);
 			System.Reflection.AssemblyCopyrightAttribute assemblyCopyrightAttribute =
@@ -148,8 +148,8 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 
 			ListViewItem listViewItem = new ListViewItem(new string[] {
 				assemblyTitleAttribute.Title,
-				assemblyInformationlVersionAttributes.Length == 0 ? version.ToString() :
-				assemblyInformationlVersionAttributes[0].InformationalVersion,
+				assemblyInformationalVersionAttributes.Length == 0 ? version.ToString() :
+				assemblyInformationalVersionAttributes[0].InformationalVersion,
 				null,
 				assemblyCopyrightAttribute.Copyright});
 			// A null Tag marks a row with no registration flag; RefreshComponentInfo skips such
@@ -613,13 +613,13 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			openFileDialog.FileName = null;
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
-				IdsForm getIdsForm = new IdsForm();
-				getIdsForm.FileNames = openFileDialog.FileNames;
-				if (getIdsForm.ShowDialog() == DialogResult.OK)
+				IdsForm idsForm = new IdsForm();
+				idsForm.FileNames = openFileDialog.FileNames;
+				if (idsForm.ShowDialog() == DialogResult.OK)
 				{
 					BatchEnrollForm batchEnrollForm = new BatchEnrollForm();
 					batchEnrollForm.FileNames = openFileDialog.FileNames;
-					batchEnrollForm.Ids = getIdsForm.Ids;
+					batchEnrollForm.Ids = idsForm.Ids;
 					batchEnrollForm.ShowDialog();
 				}
 			}
@@ -692,7 +692,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 		#region Windows Form Designer generated code
 
 		private System.ComponentModel.IContainer components;
-		private PictureBox lorrozoPictureBox;
+		private PictureBox logoPictureBox;
 		private Button enrollButton;
 		private Button verifyButton;
 		private Button identifyButton;
@@ -754,13 +754,13 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			this.linePanel = new System.Windows.Forms.Panel();
 			this.useFPScannerManCheckBox = new System.Windows.Forms.CheckBox();
 			this.refreshComponentsButton = new System.Windows.Forms.Button();
-			this.lorrozoPictureBox = new System.Windows.Forms.PictureBox();
+			this.logoPictureBox = new System.Windows.Forms.PictureBox();
 			this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
 			this.calculateRocContextMenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.calculateRocFullToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.calculateRocHalfToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.calculateRocMinimalToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-			((System.ComponentModel.ISupportInitialize)(this.lorrozoPictureBox)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).BeginInit();
 			this.calculateRocContextMenuStrip.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -953,17 +953,17 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			this.refreshComponentsButton.UseVisualStyleBackColor = true;
 			this.refreshComponentsButton.Click += new System.EventHandler(this.refreshComponentsButton_Click);
 			// 
-			// lorrozoPictureBox
+			// logoPictureBox
 			// 
-			this.lorrozoPictureBox.BackColor = System.Drawing.Color.White;
-			this.lorrozoPictureBox.Dock = System.Windows.Forms.DockStyle.Top;
-			this.lorrozoPictureBox.Image = ((System.Drawing.Image)(resources.GetObject("lorrozoPictureBox.Image")));
-			this.lorrozoPictureBox.Location = new System.Drawing.Point(0, 0);
-			this.lorrozoPictureBox.Name = "lorrozoPictureBox";
-			this.lorrozoPictureBox.Size = new System.Drawing.Size(534, 80);
-			this.lorrozoPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-			this.lorrozoPictureBox.TabIndex = 0;
-			this.lorrozoPictureBox.TabStop = false;
+			this.logoPictureBox.BackColor = System.Drawing.Color.White;
+			this.logoPictureBox.Dock = System.Windows.Forms.DockStyle.Top;
+			this.logoPictureBox.Image = ((System.Drawing.Image)(resources.GetObject("logoPictureBox.Image")));
+			this.logoPictureBox.Location = new System.Drawing.Point(0, 0);
+			this.logoPictureBox.Name = "logoPictureBox";
+			this.logoPictureBox.Size = new System.Drawing.Size(534, 80);
+			this.logoPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+			this.logoPictureBox.TabIndex = 0;
+			this.logoPictureBox.TabStop = false;
 			// 
 			// openFileDialog
 			// 
@@ -1019,7 +1019,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			this.Controls.Add(this.identifyButton);
 			this.Controls.Add(this.verifyButton);
 			this.Controls.Add(this.enrollButton);
-			this.Controls.Add(this.lorrozoPictureBox);
+			this.Controls.Add(this.logoPictureBox);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
@@ -1029,7 +1029,7 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MainForm_FormClosed);
 			this.Shown += new System.EventHandler(this.MainForm_Shown);
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
-			((System.ComponentModel.ISupportInitialize)(this.lorrozoPictureBox)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).EndInit();
 			this.calculateRocContextMenuStrip.ResumeLayout(false);
 			this.ResumeLayout(false);
 			this.PerformLayout();

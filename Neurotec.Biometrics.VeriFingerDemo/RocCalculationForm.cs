@@ -72,18 +72,18 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			DateTime lastProgressReport = DateTime.Now;
 			int identifyCount = 0;
 			int seIterations = 0;
-			Stopwatch sw = new Stopwatch();
-			Stopwatch swTotalE = new Stopwatch();
+			Stopwatch seStopwatch = new Stopwatch();
+			Stopwatch matchStopwatch = new Stopwatch();
 
 			for (int i = 0; i != databaseSize; i++)
 			{
 				if (backgroundWorker.CancellationPending) break;
 
 				// starting identification
-				sw.Start();
+				seStopwatch.Start();
 				Data.VFMatcher.IdentifyStart(
 					Data.Database.Records[i].Template);
-				sw.Stop();
+				seStopwatch.Stop();
 
 				for (int j = 0; j != databaseSize; j++)
 				{
@@ -99,10 +99,10 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 					if (pair == MatchPair.Excluded) continue;
 
 					// matching
-					swTotalE.Start();
+					matchStopwatch.Start();
 					int score = Data.VFMatcher.IdentifyNext(
 						Data.Database.Records[j].Template);
-					swTotalE.Stop();
+					matchStopwatch.Stop();
 					builder.Add(score, pair == MatchPair.Genuine);
 					identifyCount++;
 
@@ -117,9 +117,9 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 				}
 
 				// finishing identification
-				sw.Start();
+				seStopwatch.Start();
 				Data.VFMatcher.IdentifyEnd();
-				sw.Stop();
+				seStopwatch.Stop();
 				seIterations++;
 			}
 
@@ -129,13 +129,13 @@ namespace Neurotec.Biometrics.VeriFingerDemo
 			if (identifyCount != 0)
 			{
 				// Pairs per second over IdentifyNext time only, e.g. 6000 pairs in 2 s gives 3000.
-				matchSpeed = (int)Math.Round((double)identifyCount / swTotalE.Elapsed.TotalSeconds);
+				matchSpeed = (int)Math.Round(identifyCount / matchStopwatch.Elapsed.TotalSeconds);
 			}
 			if (seIterations != 0)
 			{
-				// sw accumulates both IdentifyStart and IdentifyEnd, so this is their combined
+				// seStopwatch accumulates both IdentifyStart and IdentifyEnd, so this is their combined
 				// average per outer iteration.
-				seAveTime = TimeSpan.FromTicks((long)Math.Round((double)sw.Elapsed.Ticks / seIterations));
+				seAveTime = TimeSpan.FromTicks((long)Math.Round((double)seStopwatch.Elapsed.Ticks / seIterations));
 			}
 		}
 
